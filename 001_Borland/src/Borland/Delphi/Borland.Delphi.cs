@@ -1,0 +1,96 @@
+using System;
+using System.Reflection;
+using System.Runtime.InteropServices;
+
+namespace Borland.Delphi
+{
+    [StructLayout(LayoutKind.Auto)]
+    internal struct ConversionState
+    {
+        public int Index;
+        public int Len;
+        public int Shift;
+        public double LDouble;
+        public string Source;
+        public int Digit;
+        public double LResult;
+    }
+
+    [TInt32Subrange(-2147483648, 2147483647, typeof(ByteBool))]
+    [TSubrange]
+    public enum ByteBool : sbyte
+    {
+        /// <summary>
+        /// False is 0 and true is -1, every bit set in the signed byte.
+        /// </summary>
+        MinValue = 0,
+        MaxValue = -1
+    }
+
+    public interface IFreeNotify
+    {
+        void BeforeFree();
+    }
+
+    public interface IProxySystemSupport
+    {
+        bool GetMethodAddress([TAliasType(typeof(ObjectClass))] ObjectClass AClass, [In] string AName, out MemberInfo ACode);
+    }
+
+    public interface ITextDeviceFactory
+    {
+        /// <summary>
+        /// Both calls return an int status for the given Text.
+        /// </summary>
+        int Open(Text t, ushort Mode);
+        int Close(Text t);
+    }
+
+    /// <summary>
+    /// Ordinals here must stay in step with the bit values in TPackageFlags.
+    /// </summary>
+    public enum TPackageFlag : byte
+    {
+        pf_NeverBuild = 0,
+        pf_DesignOnly = 1,
+        pf_RunOnly = 2,
+        pfDuplicateEnable = 3
+    }
+
+    [Serializable]
+    [TSetElementType(typeof(TPackageFlag))]
+    [Flags]
+    public enum TPackageFlags : byte
+    {
+        /// <summary>
+        /// Each flag is one shifted by its TPackageFlag ordinal, e.g. pf_RunOnly ordinal 2 gives 4.
+        /// </summary>
+        pf_NeverBuild = 1,
+        pf_DesignOnly = 2,
+        pf_RunOnly = 4,
+        pfDuplicateEnable = 8
+    }
+
+    public enum TTextLineBreakStyle : byte
+    {
+        tlbsLF = 0,
+        tlbsCRLF = 1
+    }
+
+    public delegate void TVCLFreeNotify(object AInstance);
+    public delegate string TVCLGetClassName(Type AType, string ASuggestedName);
+    public delegate void TVCLInitLocaleOverride();
+
+    [TSubrange]
+    [TInt32Subrange(-2147483648, 2147483647, typeof(WordBool))]
+    public enum WordBool : short
+    {
+        /// <summary>
+        /// Like ByteBool, true is -1 across all sixteen bits.
+        /// </summary>
+        MinValue = 0,
+        MaxValue = -1
+    }
+
+    public delegate void _FinalizeHandler();
+}
