@@ -22,9 +22,9 @@ namespace FBVBDotNetExamples
             string password = Context.Properties.get_PropertyAsString("Password");
             // Expansion runs before the check, so a value that expands to empty is rejected here
             // even though OnValidate accepted it.
-            if (!Context.TryExpandExpression("UserID", userId, true, ref userId))
+            if (!Context.TryExpandExpression("UserID", userId, true, out userId))
                 return false;
-            if (!Context.TryExpandExpression("Password", password, true, ref password))
+            if (!Context.TryExpandExpression("Password", password, true, out password))
                 return false;
             // StrCmp treats null as equal to "", so an unset UserID counts as blank; comparison is
             // case-sensitive (binary).

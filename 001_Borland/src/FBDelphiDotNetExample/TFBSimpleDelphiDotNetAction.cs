@@ -25,13 +25,13 @@ namespace FBDelphiDotNetExample
             string Password = null;
             // Both values go through expansion with the third argument true before comparison; if
             // the UserID expansion fails, Password is never expanded and nothing is logged.
-            if (Context.TryExpandExpression("UserID", Context.Properties.get_PropertyAsString("UserID"), true, ref UserName))
+            if (Context.TryExpandExpression("UserID", Context.Properties.get_PropertyAsString("UserID"), true, out UserName))
             {
-                if (Context.TryExpandExpression("Password", Context.Properties.get_PropertyAsString("Password"), true, ref Password))
+                if (Context.TryExpandExpression("Password", Context.Properties.get_PropertyAsString("Password"), true, out Password))
                 {
                     // CompareTo is culture-sensitive, so this is not a strict ordinal equality
                     // test. UserName is only non-null here because TryExpandExpression succeeded
-                    // and set it through ref.
+                    // and set it through out.
                     if (UserName.CompareTo(Password) == 0)
                     {
                         Context.SendLogMessage("Congratulations " + UserName + " - you are logged in!");
