@@ -93,4 +93,42 @@ namespace Borland.Delphi
     }
 
     public delegate void _FinalizeHandler();
+
+    /// <summary>
+    /// The attributes that the Delphi compiler puts on what it emits, each keeping its argument.
+    /// </summary>
+    public class TUnitName : Attribute
+    {
+        public readonly string UnitName;
+        public TUnitName(string AUnitName) { UnitName = AUnitName; }
+    }
+
+    public class TAliasType : Attribute
+    {
+        public readonly Type AliasType;
+        public TAliasType(Type AAliasType) { AliasType = AAliasType; }
+    }
+
+    public class TMethod : Attribute
+    {
+        public readonly uint Kind;
+        public TMethod(uint AKind) { Kind = AKind; }
+    }
+
+    public class TSubrange : Attribute
+    {
+    }
+
+    public class TInt32Subrange : Attribute
+    {
+        public readonly int MinValue, MaxValue;
+        public readonly Type BaseType;
+        public TInt32Subrange(int AMinValue, int AMaxValue, Type ABaseType) { MinValue = AMinValue; MaxValue = AMaxValue; BaseType = ABaseType; }
+    }
+
+    public class TSetElementType : Attribute
+    {
+        public readonly Type ElementType;
+        public TSetElementType(Type AElementType) { ElementType = AElementType; }
+    }
 }

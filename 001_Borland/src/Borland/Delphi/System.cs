@@ -7,6 +7,66 @@ using System.Runtime.InteropServices;
 using static Borland.Delphi.Units.System;
 namespace Borland.Delphi
 {
+    /// <summary>
+    /// A Delphi text file: its name, its mode and the reader or writer it is open with.
+    /// </summary>
+    public class Text
+    {
+        public ushort Mode;
+        public string Filename;
+        public TextReader Reader;
+        public TextWriter Writer;
+    }
+    /// <summary>
+    /// The parent of the runtime errors; its metaclass is the FClassParent of theirs.
+    /// </summary>
+    [TUnitName("Borland.Delphi.System")]
+    public class ERuntimeError : Exception
+    {
+        static ERuntimeError()
+        {
+            System.Runtime.CompilerServices.RuntimeHelpers.RunClassConstructor(typeof(Borland.Delphi.Units.System).TypeHandle);
+        }
+        public ERuntimeError()
+        {
+        }
+        public ERuntimeError(string message) : base(message)
+        {
+        }
+        public ERuntimeError(string message, Exception innerException) : base(message, innerException)
+        {
+        }
+        [CLSCompliant(false)]
+        [ComVisible(false)]
+        public class RuntimeErrorClass : ObjectClass
+        {
+            public static ERuntimeError.RuntimeErrorClass dc;
+            public RuntimeErrorClass()
+            {
+                FInstanceTypeHandle = typeof(ERuntimeError).TypeHandle;
+            }
+            static RuntimeErrorClass()
+            {
+                dc = new ERuntimeError.RuntimeErrorClass();
+                System.Runtime.CompilerServices.RuntimeHelpers.RunClassConstructor(typeof(ERuntimeError).TypeHandle);
+            }
+            public virtual object CreateInstance()
+            {
+                object Result = new ERuntimeError();
+                return Result;
+            }
+            public virtual object CreateInstance(string message)
+            {
+                object Result = new ERuntimeError(message);
+                return Result;
+            }
+            public virtual object CreateInstance(string message, Exception innerException)
+            {
+                object Result = new ERuntimeError(message, innerException);
+                return Result;
+            }
+        }
+    }
     [TUnitName("Borland.Delphi.System")]
     public class EDiskFull : ERuntimeError
     {
