@@ -125,6 +125,11 @@ namespace Tests
                 Assert.Equal(1, None.Code);
                 Assert.Contains("File Not Found", None.Output);
                 Assert.EndsWith("Failed!" + Environment.NewLine, None.Output);
+
+                var Unexpanded = Run(typeof(FBCSharpExamples.FBExecuteCSharpAction), "StartDir=%ACTION_TEST_NODIR%", "FileSpec=*.txt");
+                Assert.Equal(1, Unexpanded.Code);
+                Assert.Contains("StartDir: unknown variable ACTION_TEST_NODIR", Unexpanded.Output);
+                Assert.DoesNotContain("Failed!", Unexpanded.Output);
             }
             finally
             {

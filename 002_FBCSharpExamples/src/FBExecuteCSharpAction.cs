@@ -22,9 +22,10 @@ namespace FBCSharpExamples
         public string GetStartDir(IFBCustomActionExecuteContext Context)
         {
             string StartDir = Context.Properties.PropertyAsString["StartDir"];
-            // If expansion fails, the call's result is ignored and StartDir holds whatever the out
-            // parameter was set to.
-            Context.TryExpandExpression("StartDir", StartDir, true, out StartDir);
+            // If expansion fails, the error has been reported and the action stops before the
+            // command runs.
+            if (!Context.TryExpandExpression("StartDir", StartDir, true, out StartDir))
+                throw new ArgumentException("StartDir cannot be expanded!");
             return StartDir;
         }
 

@@ -31,9 +31,18 @@ namespace ActionHost
                 string[] Pair = args[i].Split(new[] { '=' }, 2);
                 Context.Values[Pair[0]] = Pair.Length > 1 ? Pair[1] : "";
             }
-            if (SimpleAction != null)
-                return SimpleAction.OnValidate(Context) && SimpleAction.OnExecute(Context) ? 0 : 1;
-            return ExecuteAction.OnValidate(Context) && Execute(ExecuteAction, Context) ? 0 : 1;
+            try
+            {
+                if (SimpleAction != null)
+                    return SimpleAction.OnValidate(Context) && SimpleAction.OnExecute(Context) ? 0 : 1;
+                return ExecuteAction.OnValidate(Context) && Execute(ExecuteAction, Context) ? 0 : 1;
+            }
+            catch (Exception Error)
+            {
+                // An action that throws fails, as a failed call through the host's interfaces does.
+                Console.WriteLine("Action failed: " + Error.Message);
+                return 1;
+            }
         }
 
         /// <summary>
