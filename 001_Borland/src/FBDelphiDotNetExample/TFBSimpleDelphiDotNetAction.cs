@@ -53,22 +53,22 @@ namespace FBDelphiDotNetExample
         {
             // Both checks always run, so a blank UserID and a short Password each report their own
             // error in one pass.
-            bool OnValidate = true;
+            bool Result = true;
 
             if (Context.Properties.get_PropertyAsString("UserID").Length == 0)
             {
                 Context.SendValidationErrorMessage("UserID", "UserID cannot be blank");
-                OnValidate = false;
+                Result = false;
             }
             // The length is checked on the raw property text, before any expansion, so an
             // expression that expands to fewer than 4 characters still passes here.
             if (Context.Properties.get_PropertyAsString("Password").Length < 4)
             {
                 Context.SendValidationErrorMessage("Password", "Password must be at least 4 characters!");
-                OnValidate = false;
+                Result = false;
             }
 
-            return OnValidate;
+            return Result;
         }
 
         public bool SupportsAbort()
