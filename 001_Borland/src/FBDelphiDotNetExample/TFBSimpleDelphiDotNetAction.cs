@@ -18,9 +18,7 @@ namespace FBDelphiDotNetExample
 
         public bool OnExecute(Interop.FB30CustomActionInterfaces.IFBCustomActionExecuteContext Context)
         {
-            var res=default(bool);
-
-            res = false;
+            bool res = false;
             string UserName = null;
             string Password = null;
             // Both values go through expansion with the third argument true before comparison; if
@@ -73,8 +71,7 @@ namespace FBDelphiDotNetExample
 
         public bool SupportsAbort()
         {
-            bool SupportsAbort = false;
-            return SupportsAbort;
+            return false;
         }
 
         public void Free()
@@ -161,8 +158,7 @@ namespace FBDelphiDotNetExample
             }
             public virtual object CreateInstance()
             {
-                object Result = new TFBSimpleDelphiDotNetAction();
-                return Result;
+                return new TFBSimpleDelphiDotNetAction();
             }
         }
     }

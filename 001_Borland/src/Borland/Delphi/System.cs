@@ -52,18 +52,15 @@ namespace Borland.Delphi
             }
             public virtual object CreateInstance()
             {
-                object Result = new ERuntimeError();
-                return Result;
+                return new ERuntimeError();
             }
             public virtual object CreateInstance(string message)
             {
-                object Result = new ERuntimeError(message);
-                return Result;
+                return new ERuntimeError(message);
             }
             public virtual object CreateInstance(string message, Exception innerException)
             {
-                object Result = new ERuntimeError(message, innerException);
-                return Result;
+                return new ERuntimeError(message, innerException);
             }
         }
     }
@@ -112,18 +109,15 @@ namespace Borland.Delphi
             /// </summary>
             public override object CreateInstance()
             {
-                object Result = new EDiskFull();
-                return Result;
+                return new EDiskFull();
             }
             public override object CreateInstance(string message)
             {
-                object Result = new EDiskFull(message);
-                return Result;
+                return new EDiskFull(message);
             }
             public override object CreateInstance(string message, Exception innerException)
             {
-                object Result = new EDiskFull(message, innerException);
-                return Result;
+                return new EDiskFull(message, innerException);
             }
         }
     }
@@ -162,18 +156,15 @@ namespace Borland.Delphi
             }
             public override object CreateInstance()
             {
-                object Result = new EInvalidInput();
-                return Result;
+                return new EInvalidInput();
             }
             public override object CreateInstance(string message)
             {
-                object Result = new EInvalidInput(message);
-                return Result;
+                return new EInvalidInput(message);
             }
             public override object CreateInstance(string message, Exception innerException)
             {
-                object Result = new EInvalidInput(message, innerException);
-                return Result;
+                return new EInvalidInput(message, innerException);
             }
         }
     }
@@ -213,18 +204,15 @@ namespace Borland.Delphi
             }
             public virtual object CreateInstance()
             {
-                object Result = new EClassDelegatorError();
-                return Result;
+                return new EClassDelegatorError();
             }
             public virtual object CreateInstance(string message)
             {
-                object Result = new EClassDelegatorError(message);
-                return Result;
+                return new EClassDelegatorError(message);
             }
             public virtual object CreateInstance(string message, Exception innerException)
             {
-                object Result = new EClassDelegatorError(message, innerException);
-                return Result;
+                return new EClassDelegatorError(message, innerException);
             }
         }
     }
@@ -236,8 +224,7 @@ namespace Borland.Delphi
     {
         public int Open(Text t, ushort Mode)
         {
-            int Open;
-            var Result    = default(int);
+            int Result = 0;
             // Open only acts when the file is already in one of the three assigned modes 55217,
             // 55218 or 55219. Otherwise, including the closed mode 55216 that Close sets, nothing
             // changes and 0 is still returned.
@@ -264,13 +251,10 @@ namespace Borland.Delphi
                     t.Mode = Mode;
                 }
             }
-            Open = Result;
-            return Open;
+            return Result;
         }
         public int Close(Text t)
         {
-            int Close;
-            var Result=default(int);
             // Only the base streams are closed, not the readers or writers themselves. Buffered
             // writer data is therefore not flushed by this code, so any flush has to happen before
             // Close is called.
@@ -284,9 +268,7 @@ namespace Borland.Delphi
             // reassigned to a valid mode before it can be reopened.
             t.Mode = 55216;
             // Close always reports success, even when neither a reader nor a writer was open.
-            Result = 0;
-            Close = Result;
-            return Close;
+            return 0;
         }
         public FileTextDevice()
         {
@@ -364,8 +346,7 @@ namespace Borland.Delphi
             }
             public virtual object CreateInstance()
             {
-                object Result = new FileTextDevice();
-                return Result;
+                return new FileTextDevice();
             }
         }
     }
