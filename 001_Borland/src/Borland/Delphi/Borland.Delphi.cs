@@ -16,7 +16,7 @@ namespace Borland.Delphi
         public double LResult;
     }
 
-    [TInt32Subrange(-2147483648, 2147483647, typeof(ByteBool))]
+    [TInt32Subrange(int.MinValue, int.MaxValue, typeof(ByteBool))]
     [TSubrange]
     public enum ByteBool : sbyte
     {
@@ -82,7 +82,7 @@ namespace Borland.Delphi
     public delegate void TVCLInitLocaleOverride();
 
     [TSubrange]
-    [TInt32Subrange(-2147483648, 2147483647, typeof(WordBool))]
+    [TInt32Subrange(int.MinValue, int.MaxValue, typeof(WordBool))]
     public enum WordBool : short
     {
         /// <summary>
